@@ -4,6 +4,8 @@ namespace ConsoleApp1
 {
     class Program
     {
+        static string JanrainUrl => Environment.GetEnvironmentVariable("JANRAIN_URL") ?? "https://tenant.us-dev.example";
+
         /// <summary>
         /// The three calls share nothing. Each builds its own request from fixed values, so the
         /// order only sets the order of the printed replies.
@@ -26,7 +28,7 @@ namespace ConsoleApp1
 
             var postalCode = "12345";
             // The client's base URL is the full endpoint, and the request adds no resource path.
-            var client = new RestSharp.RestClient("https://tenant.us-dev.example/oauth/register_native_traditional");
+            var client = new RestSharp.RestClient(JanrainUrl + "/oauth/register_native_traditional");
 
             // With POST and no body set, the parameters are sent as a form-encoded body.
             var request = new RestSharp.RestRequest(RestSharp.Method.POST);
@@ -60,7 +62,7 @@ namespace ConsoleApp1
         public static string ViewProfile()
         {
             var accesstoken = "<access-token>";
-            var client = new RestSharp.RestClient("https://tenant.us-dev.example/entity");
+            var client = new RestSharp.RestClient(JanrainUrl + "/entity");
             var request = new RestSharp.RestRequest(RestSharp.Method.POST);
             request.AddHeader("content-type", "application/x-www-form-urlencoded");
             request.AddParameter("access_token", accesstoken);
@@ -77,7 +79,7 @@ namespace ConsoleApp1
 
             var client_id = "<client-id>";
             var redirect_uri = "https://localhost";
-            var client = new RestSharp.RestClient("https://tenant.us-dev.example/oauth/auth_native_traditional");
+            var client = new RestSharp.RestClient(JanrainUrl + "/oauth/auth_native_traditional");
 
             var request = new RestSharp.RestRequest(RestSharp.Method.POST);
             request.AddParameter("locale", "en-US");
